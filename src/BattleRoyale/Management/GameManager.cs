@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace BattleRoyale.Management
+{
+    public class GameManager : MonoBehaviour
+    {
+    }
+}

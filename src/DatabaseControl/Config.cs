@@ -1,0 +1,8 @@
+namespace DatabaseControl
+{
+    public class Config
+    {
+        public string varName;
+        public string value;
+    }
+}
