@@ -202,7 +202,8 @@ namespace UnityEngine
         {
             WaitForSeconds seconds = wait as WaitForSeconds;
             WaitUntil until = wait as WaitUntil;
-            return seconds != null ? (seconds.seconds -= Time.deltaTime) <= 0 : until == null || until.predicate();
+            // A WaitForSeconds is due once its time is up, allowing for the rounding of float frame times.
+            return seconds != null ? (seconds.seconds -= Time.deltaTime) < 1e-4f : until == null || until.predicate();
         }
 
         internal static void Step(Coroutine c)

@@ -54,6 +54,7 @@ namespace BattleRoyale.Player
 
         void Start()
         {
+            Setup();
             if (!isLocalPlayer) return;
 
             SetCursor(false);
