@@ -25,8 +25,9 @@ public class AudioManager : Singleton<AudioManager> {
         }
 
         if (_sound.randomPitch) {
-            _sound.pitch = Random.Range(_sound.minPitch, _sound.maxPitch);
+            _sound.source.pitch = _sound.pitch = Random.Range(_sound.minPitch, _sound.maxPitch);
         }
+        _sound.source.loop = _loop;
 
         _sound.source.Play();
 
