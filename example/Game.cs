@@ -11,7 +11,7 @@ using UnityEngine.Networking;
 using UnityEngine.UI;
 using static System.FormattableString;
 
-// The scene's crate: counts the frames Interact() ran.
+// The scene's crate: counts the times Interact() ran.
 public class Crate : Interactable
 {
     public int Opened;

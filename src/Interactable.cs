@@ -22,6 +22,7 @@ public class Interactable : MonoBehaviour {
             if (_dst <= 1f)
             {
                 Interact();
+                HasInteracted = false;
             }
         }
 

@@ -8,8 +8,12 @@ public class InventoryBase : MonoBehaviour
     public List<Item> Items = new List<Item>();
     readonly int Space = 20;
 
-    void Awake()
+    void Start()
     {
+        PlayerBase _player = GetComponent<PlayerBase>();
+        if (_player != null && !_player.isLocalPlayer)
+            return;
+
         if (Instance == null)
         {
             Instance = this;

@@ -32,7 +32,7 @@ public class InventorySlot : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
 
     public void OnRemoveButton()
     {
-        Object.FindObjectOfType<InventoryBase>().Remove(item);
+        InventoryBase.Instance.Remove(item);
     }
 
     public void UseItem()
@@ -40,7 +40,7 @@ public class InventorySlot : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
         if (item != null && item.IsConsumable)
         {
             item.ConsumeItem();
-            Object.FindObjectOfType<InventoryBase>().Remove(item);
+            InventoryBase.Instance.Remove(item);
             ClearSlot();
         }
     }
@@ -62,7 +62,7 @@ public class InventorySlot : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
 
         if (!RectTransformUtility.RectangleContainsScreenPoint(Singleton<InventoryUI>.Instance.ItemsParent.GetComponent<RectTransform>(), Input.mousePosition))
         {
-            Object.FindObjectOfType<InventoryBase>().Remove(item);
+            InventoryBase.Instance.Remove(item);
             ClearSlot();
         }
 

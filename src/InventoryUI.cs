@@ -22,17 +22,17 @@ public class InventoryUI : Singleton<InventoryUI> {
 
     IEnumerator AttachDelegates()
     {
-        yield return new WaitUntil(() => InventoryBse != null);
-        FindObjectOfType<UIBase>().UpdateUI += UpdateInventoryUI;
+        yield return new WaitUntil(() => (InventoryBse = InventoryBase.Instance) != null);
+        InventoryBse.GetComponent<UIBase>().UpdateUI += UpdateInventoryUI;
     }
 
     void UpdateInventoryUI()
     {
         for (int i = 0; i < Slots.Length; i++)
         {
-            if (i < FindObjectOfType<InventoryBase>().Items.Count)
+            if (i < InventoryBse.Items.Count)
             {
-                Slots[i].AddItem(FindObjectOfType<InventoryBase>().Items[i]);
+                Slots[i].AddItem(InventoryBse.Items[i]);
             }
             else
             {

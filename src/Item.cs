@@ -16,7 +16,7 @@ public class Item : ScriptableObject {
     {
         if(IsConsumable)
         {
-            FindObjectOfType<BattleRoyale.Player.PlayerBase>().currentHunger += Nourishment;
+            InventoryBase.Instance.GetComponent<BattleRoyale.Player.PlayerBase>().currentHunger += Nourishment;
         }
     }
 }

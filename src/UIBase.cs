@@ -73,7 +73,7 @@ public class UIBase : NetworkBehaviour
 
             float _fillAmount = _player.currentHealth / _player.MaxHealth;
             UserInterface.GetHealthBar().fillAmount = _fillAmount;
-            Mathf.Clamp(_player.currentHealth, 0, _player.MaxHealth);
+            _player.NetworkcurrentHealth = Mathf.Clamp(_player.currentHealth, 0, _player.MaxHealth);
         }
     }
 

@@ -178,14 +178,25 @@ public class JobTests
         Assert.True(game.Hud.ScreenOverlay == null);
     }
 
+    // A remote player, spawned with its own HUD and inventory, as a client sees the host's.
+    static InventoryBase Remote()
+    {
+        GameObject remote = new GameObject("Remote");
+        remote.AddComponent<NetworkIdentity>();
+        remote.AddComponent<PlayerBase>().ActiveComponents = new Behaviour[0];
+        remote.AddComponent<UIBase>();
+        return remote.AddComponent<InventoryBase>();
+    }
+
     [Fact]
     public void InventoryKeepsTwentyItemsStoresNoDefaultItemAndStaysSingle()
     {
-        InventoryBase second = new GameObject("Second").AddComponent<InventoryBase>();
+        InventoryBase second = new GameObject("Second").AddComponent<InventoryBase>(), remote = Remote();
         game.Run(0.02f);
-        Assert.True(second == null);
+        Assert.True(second == null && remote != null);
         Assert.Contains("Warning: Hello", Debug.messages);
         InventoryBase inventory = InventoryBase.Instance;
+        Assert.Equal(player, inventory.GetComponent<PlayerBase>());
         Assert.True(inventory.Add(new Item { IsDefaultItem = true }));
         Assert.Empty(inventory.Items);
         for (int i = 0; i < 20; i++)
@@ -197,6 +208,10 @@ public class JobTests
     [Fact]
     public void InventoryScreenShowsItemsAndUsesRemovesAndDragsThemOut()
     {
+        Host.Clear();
+        Remote();
+        Game game = Game.Build();
+        PlayerBase player = game.Player;
         game.Run(0.04f);
         game.Do("give Apple 20");
         game.Do("give Stone");
@@ -231,10 +246,10 @@ public class JobTests
         Assert.Equal(0, game.Crate.Opened);
         game.Do("interact");
         game.Run(0.1f);
-        Assert.Equal(5, game.Crate.Opened);
+        Assert.Equal(1, game.Crate.Opened);
         game.Do("move 0 0 0");
         game.Run(0.1f);
-        Assert.Equal(5, game.Crate.Opened);
+        Assert.Equal(1, game.Crate.Opened);
     }
 
     [Fact]
