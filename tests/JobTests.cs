@@ -244,10 +244,11 @@ public class JobTests
         game.Do("move 2.5 0 0");
         game.Run(0.1f);
         Assert.Equal(0, game.Crate.Opened);
+        game.Do("move 0 0 0");
         game.Do("interact");
         game.Run(0.1f);
-        Assert.Equal(1, game.Crate.Opened);
-        game.Do("move 0 0 0");
+        Assert.Equal(0, game.Crate.Opened);
+        game.Do("move 2.5 0 0");
         game.Run(0.1f);
         Assert.Equal(1, game.Crate.Opened);
     }
