@@ -9,11 +9,11 @@ public class InventoryUI : Singleton<InventoryUI> {
     [HideInInspector]
     public InventorySlot[] Slots;
 
-	InventoryBase InventoryBse;
+	InventoryBase Inventory;
 
 	void Start()
 	{
-		InventoryBse = InventoryBase.Instance;
+		Inventory = InventoryBase.Instance;
 
         Slots = ItemsParent.GetComponentsInChildren<InventorySlot>();
 
@@ -22,17 +22,17 @@ public class InventoryUI : Singleton<InventoryUI> {
 
     IEnumerator AttachDelegates()
     {
-        yield return new WaitUntil(() => (InventoryBse = InventoryBase.Instance) != null);
-        InventoryBse.GetComponent<UIBase>().UpdateUI += UpdateInventoryUI;
+        yield return new WaitUntil(() => (Inventory = InventoryBase.Instance) != null);
+        Inventory.GetComponent<UIBase>().UpdateUI += UpdateInventoryUI;
     }
 
     void UpdateInventoryUI()
     {
         for (int i = 0; i < Slots.Length; i++)
         {
-            if (i < InventoryBse.Items.Count)
+            if (i < Inventory.Items.Count)
             {
-                Slots[i].AddItem(InventoryBse.Items[i]);
+                Slots[i].AddItem(Inventory.Items[i]);
             }
             else
             {
