@@ -8,8 +8,8 @@ namespace BattleRoyale.Player
     {
         Animator R_Animator;
         private readonly float m_Damping = 0.15f;
-        private readonly int m_HashHorizontalPara = Animator.StringToHash("Forward");
-        private readonly int m_HashVerticalPara = Animator.StringToHash("Strafe");
+        private readonly int m_HashForwardPara = Animator.StringToHash("Forward");
+        private readonly int m_HashStrafePara = Animator.StringToHash("Strafe");
 
         void Awake()
         {
@@ -25,8 +25,8 @@ namespace BattleRoyale.Player
 
             Vector2 normInputDir = new Vector2(v, h).normalized;
 
-            R_Animator.SetFloat(m_HashHorizontalPara, normInputDir.x, m_Damping, Time.deltaTime);
-            R_Animator.SetFloat(m_HashVerticalPara, normInputDir.y, m_Damping, Time.deltaTime);
+            R_Animator.SetFloat(m_HashForwardPara, normInputDir.x, m_Damping, Time.deltaTime);
+            R_Animator.SetFloat(m_HashStrafePara, normInputDir.y, m_Damping, Time.deltaTime);
 
         }
 
