@@ -8,8 +8,8 @@ public class AudioManager : Singleton<AudioManager> {
 
     void Awake() {
         foreach (Sound _sound in Sounds) {
-            _sound.source = transform.gameObject.AddComponent<AudioSource>() as AudioSource;
-            _sound.source.clip = _sound.clip as AudioClip;
+            _sound.source = gameObject.AddComponent<AudioSource>();
+            _sound.source.clip = _sound.clip;
             _sound.source.volume = _sound.volume;
             _sound.source.pitch = _sound.pitch;
             _sound.source.loop = _sound.loop;
