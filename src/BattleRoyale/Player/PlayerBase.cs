@@ -69,7 +69,7 @@ namespace BattleRoyale.Player
 
             if (Input.GetKeyDown(KeyCode.K))
             {
-                CallCmdTakeDamage(100);
+                CallCmdTakeDamage(MaxHealth);
             }
         }
 
